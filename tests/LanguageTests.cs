@@ -24,7 +24,8 @@ public class LanguageTests : GameTest
         Assert.Equal("Dinner Time", LanguageLocalization.GetLanguage("用餐时间"));
         Assert.Equal("Thank you!", LanguageLocalization.GetSubtitle("谢谢"));
 
-        Engine.Build(() => Go("LanguageMgr").Add<LanguageMgr>("CurrentLanguage", LanguageMgr.Language.Chinese));
+        Engine.RegisterScene("关卡选择", () => Go("LanguageMgr").Add<LanguageMgr>("CurrentLanguage", LanguageMgr.Language.Chinese));
+        Engine.LoadScene("关卡选择");
         Assert.False(LanguageLocalization.IsChinese);
         Assert.Equal("Dinner Time", LanguageLocalization.GetLanguage("用餐时间"));
     }
