@@ -1,6 +1,6 @@
 /*
  * What the job tests share: one test at a time (they share the engine and the game's static state),
- * a new run of the game before each, and the level scenes' common objects.
+ * a new run of the game before each with Chinese chosen, and the level scenes' common objects.
  */
 using System.Linq;
 using UnityEngine;
@@ -15,6 +15,7 @@ public abstract class GameTest
     protected GameTest()
     {
         Engine.Reset();
+        LanguageLocalization.SetLanguage("Chinese");
         Engine.RegisterScene("SceneLoading", Scenes.Loading);
     }
 

@@ -22,7 +22,7 @@ public class SeatBeltTests : GameTest
         Engine.RegisterScene("2打开遮阳板", Shades);
         Engine.RegisterScene("3调整座椅靠背", Seats);
         Engine.RegisterScene("4飞机起飞", TakeOff);
-        Engine.Build(() => { Scenes.Singletons(); Go("LanguageMgr").Add<LanguageMgr>(); });
+        Engine.Build(Scenes.Singletons);
     }
 
     static ParticleSystem Ps(GameObject go) { var p = go.Add<ParticleSystem>(); var m = p.main; m.maxParticles = 10; return p; }

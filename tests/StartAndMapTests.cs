@@ -9,7 +9,6 @@ public class StartAndMapTests : GameTest
     [Fact]
     public void StartPlaysTheIntroOnceAndATapGoesThroughLoadingToTheMap()
     {
-        LanguageLocalization.SetLanguage("Chinese");
         Engine.RegisterScene("开始", Scenes.Start);
         Engine.LoadScene("开始");
         Engine.Step();
