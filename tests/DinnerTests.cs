@@ -78,7 +78,7 @@ public class DinnerTests : GameTest
             Engine.MouseUp();
             Engine.Step();
         }
-        Engine.Build(() => { Scenes.Singletons(); Go("LanguageMgr").Add<LanguageMgr>("CurrentLanguage", LanguageMgr.Language.English); });
+        Engine.Build(Scenes.Singletons);
         Engine.LoadScene("用餐时间");
         Engine.Step();
         SpriteRenderer finger = Finger_Tips.Instance.GetComponent<SpriteRenderer>();
