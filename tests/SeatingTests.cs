@@ -82,7 +82,7 @@ public class SeatingTests : GameTest
     // after what the first scene set up
     static void Open(string scene)
     {
-        Engine.Build(() => { Scenes.Singletons(); Go("LanguageMgr").Add<LanguageMgr>(); });
+        Engine.Build(Scenes.Singletons);
         Engine.LoadScene(scene);
     }
 
