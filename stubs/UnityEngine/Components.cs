@@ -199,9 +199,10 @@ namespace UnityEngine
             for (int i = _positions.Count - 1; i >= 0; i--)
             {
                 _ages[i] += dt;
+                bool moved = _positions[i] != _previous[i];
                 Vector2 now = ToWorld(_positions[i]), before = ToWorld(_previous[i]);
                 _previous[i] = _positions[i];
-                Collider2D hit = colliders.Find(c => c.enabled && c.OverlapPoint(now) && !c.OverlapPoint(before));
+                Collider2D hit = moved ? colliders.Find(c => c.enabled && c.OverlapPoint(now) && !c.OverlapPoint(before)) : null;
                 if (hit == null && _ages[i] < Lifetime) continue;
                 Remove(i, 1);
                 if (hit != null) Runtime.Send(hit.gameObject, "OnParticleCollision", gameObject);
