@@ -16,7 +16,7 @@ public class LandingTests : GameTest
 
     public LandingTests()
     {
-        Engine.Build(() => { Scenes.Singletons(); Go("LanguageMgr").Add<LanguageMgr>(); });
+        Engine.Build(Scenes.Singletons);
         Engine.RegisterScene("降落准备", Scene);
         Engine.LoadScene("降落准备");
     }
