@@ -32,7 +32,7 @@ public class EmergencyTests : GameTest
 
     static void Open(string scene)
     {
-        Engine.Build(() => { Scenes.Singletons(); Go("LanguageMgr").Add<LanguageMgr>("CurrentLanguage", LanguageMgr.Language.English); });
+        Engine.Build(Scenes.Singletons);
         Engine.LoadScene(scene);
         Engine.Step();
     }
