@@ -343,7 +343,7 @@ namespace UnityEngine
                     bool simulated = (ra != null && ra.simulated) || (rb != null && rb.simulated);
                     if (!simulated || a.gameObject == b.gameObject || (ra != null && ra == rb) || !a.Overlaps(b)) continue;
                     touching.Add((a, b));
-                    if (!_touching.Contains((a, b))) entered.Add((a, b));
+                    if (!_touching.Contains((a, b)) && !_touching.Contains((b, a))) entered.Add((a, b));
                 }
             _touching = touching;
             foreach (var (a, b) in entered)
