@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -168,7 +167,6 @@ public class PlayPartsTests : GameTest
     [Fact]
     public void JsonFillsSpreadUIData()
     {
-        File.WriteAllText(AppContext.BaseDirectory + "Resources/SpreadUI.json", """{"SpreadUIList":[{"Name":"a","Sprite":"b"},{"Name":"c"}]}""");
         Func<string, SpreadUIData> json = ConfigManagerByJson.AnalysisJson<SpreadUIData>;
         var list = json("SpreadUI").SpreadUIList;
         Assert.Equal("2abc", list.Count + list[0].Name + list[0].Sprite + list[1].Name);
