@@ -13,7 +13,6 @@ namespace DragonBones
     public class EventObject
     {
         public string name;
-        public AnimationState animationState;
     }
 
     /// <summary>One exported animation: playTimes 0 repeats forever; events fire at their times in each play.</summary>
@@ -43,8 +42,8 @@ namespace DragonBones
         internal AnimationData data;
         public string name;
         public float totalTime;
-        public float currentTime;
-        public int playTimes;
+        internal float currentTime;
+        internal int playTimes;
         public bool isPlaying;
     }
 
@@ -100,7 +99,7 @@ namespace DragonBones
                 }
             state.currentTime = to;
             if (to >= end) state.isPlaying = false;
-            foreach (string name in fired) _owner.Dispatch(name, state);
+            foreach (string name in fired) _owner.Dispatch(name);
         }
     }
 
@@ -151,10 +150,10 @@ namespace DragonBones
             list.Add(listener);
         }
 
-        internal void Dispatch(string type, AnimationState state)
+        internal void Dispatch(string type)
         {
             if (!_listeners.TryGetValue(type, out var list)) return;
-            foreach (var listener in list.ToArray()) listener(type, new EventObject { name = type, animationState = state });
+            foreach (var listener in list.ToArray()) listener(type, new EventObject { name = type });
         }
 
         void Update() => animation.Advance(Time.deltaTime);

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         /// <summary>The first active, enabled camera of the scene.</summary>
@@ -137,7 +136,6 @@ namespace UnityEngine
         public float startRotation { get; set; }
         public bool isPlaying { get; private set; }
         public bool isStopped => !isPlaying;
-        public int particleCount => _positions.Count;
 
         internal void ResetParticles()
         {

@@ -91,10 +91,10 @@ namespace UnityEngine
             Step();
         }
 
-        /// <summary>A tap on a UI button, as the EventSystem passes it on: only an active, interactable one.</summary>
+        /// <summary>A tap on a UI button, as the EventSystem passes it on: only an active, enabled one.</summary>
         public static void Click(Button button)
         {
-            if (button.gameObject.activeInHierarchy && button.enabled && button.interactable) button.onClick.Invoke();
+            if (button.gameObject.activeInHierarchy && button.enabled) button.onClick.Invoke();
         }
 
         /// <summary>Drops every object, prefab, wait, scene and saved value: a new run of the game.</summary>

@@ -21,7 +21,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
@@ -45,7 +44,6 @@ namespace UnityEngine.UI
     {
         public sealed class ButtonClickedEvent : Events.UnityEvent { }
         public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
-        public bool interactable = true;
     }
 }
 
@@ -57,13 +55,13 @@ namespace UnityEngine.EventSystems
 
         void OnEnable() => current = this;
 
-        /// <summary>True when the pointer is over an active UI graphic that takes raycasts.</summary>
+        /// <summary>True when the pointer is over an active, enabled UI graphic.</summary>
         public bool IsPointerOverGameObject()
         {
             Vector3 p = Input.mousePosition;
             foreach (UI.Graphic g in Runtime.Live<UI.Graphic>())
             {
-                if (!g.enabled || !g.raycastTarget || g.rectTransform == null) continue;
+                if (!g.enabled || g.rectTransform == null) continue;
                 Vector3 c = g.transform.position, s = g.transform.lossyScale;
                 Vector2 size = g.rectTransform.sizeDelta;
                 if (Math.Abs(p.x - c.x) <= Math.Abs(size.x * s.x) / 2 && Math.Abs(p.y - c.y) <= Math.Abs(size.y * s.y) / 2) return true;
