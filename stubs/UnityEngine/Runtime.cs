@@ -381,8 +381,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject root in Roots.ToArray()) DestroyNow(root);
-            Roots.Clear();
+            // An OnDestroy may make a new object (a singleton asked for): those go too.
+            while (Roots.Count > 0)
+                foreach (GameObject root in Roots.ToArray()) DestroyNow(root);
             Builders.Clear();
             _destroys.Clear();
             _routines.Clear();
