@@ -42,9 +42,9 @@ public class AnimalCtrl : MonoBehaviour
     public float XAxisMove(float X,Ease ease)
     {
         Debug.Log("向X轴走" + X);
-        // Duration is the difference of the absolute x values divided by 4. From x 2 to X 10 that
-        // is |(2 - 10) / 4| = 2 seconds.
-        float time = Mathf.Abs((Mathf.Abs(transform.position.x) - Mathf.Abs(X))/4);
+        // Duration is the distance along x divided by 4. From x 2 to X 10 that is |(2 - 10) / 4| = 2
+        // seconds.
+        float time = Mathf.Abs((transform.position.x - X)/4);
         for (int i = 0; i < transform.childCount; i++)
         {
             transform.GetChild(i).gameObject.SetActive(false);

@@ -110,7 +110,7 @@ public class PassengerCtrl : MonoBehaviour
 
     private void OnMove(float x, System.Action endMove)
     {
-        var _time = Mathf.Abs((Mathf.Abs(transform.position.x) - Mathf.Abs(x)) / 4);
+        var _time = Mathf.Abs((transform.position.x - x) / 4);
 
         transform.DOMoveX(x, _time).onComplete = () => endMove();
 

@@ -47,7 +47,7 @@ public class LandingTests : GameTest
         door = Go("门", (down = Go("下楼梯", null, 0, 0, false)).transform).transform;
         for (int i = 0; i < 2; i++)
         {
-            Transform p = Go("乘客", door.parent).transform;
+            Transform p = Go("乘客", door.parent, -2).transform; // left of x 0: each walk crosses it
             (front[i] = Go("正面", p).Armature("HappyFinish1", "HappyFinish2")).armatureData.Add("Walk", 1, 0);
             side[i] = Go("侧面", p).Armature("Walk");
             pas[i] = p.gameObject.Add<AnimalCtrl>();
@@ -88,11 +88,13 @@ public class LandingTests : GameTest
         Assert.True(Finger());
         Assert.Equal(holder.position, Finger_Tips.Instance.transform.position);
 
-        Turn(-360, true);
+        Turn(-180, true); // the lower half, both ways, then the upper half
         Assert.False(Finger());
         Assert.True(x + 1 < (x = ladder.position.x));
         Turn(180);
         Assert.True(ladder.position.x < x - 1);
+        Turn(180);
+        Assert.True(ladder.position.x < x - 2);
         Turn(-900);
         Engine.MouseUp();
         Engine.Step();
@@ -118,10 +120,12 @@ public class LandingTests : GameTest
             Transform p = pas[i].transform;
             Assert.Equal("Walk", Anim(front[i]));
             Assert.True(Engine.RunUntil(() => side[i].gameObject.activeSelf, 3.1f));
+            float start = Time.time, walk = Math.Abs(places[i].position.x - p.position.x) / 4;
             Assert.Equal(1.9, p.localScale.x, 0.001);
             Assert.Equal(-3.5, p.localPosition.y, 0.01);
             Assert.True(!front[i].gameObject.activeSelf && Anim(side[i]) == "Walk");
-            Assert.True(Engine.RunUntil(() => front[i].gameObject.activeSelf, 2));
+            Assert.True(Engine.RunUntil(() => front[i].gameObject.activeSelf, 3));
+            Assert.Equal(walk, Time.time - start, 0.05);
             Assert.Equal(places[i].position.x, p.position.x, 0.01);
             Assert.StartsWith("HappyFinish", Anim(front[i]));
             Assert.True(Playing(i == 0 ? "谢谢" : "欢迎您乘坐我们的飞机"));

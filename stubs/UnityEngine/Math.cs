@@ -152,6 +152,11 @@ namespace UnityEngine
         public static float Acos(float f) => (float)Math.Acos(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = ((target - current) % 360 + 360) % 360;
+            return d > 180 ? d - 360 : d;
+        }
     }
 
     /// <summary>Unity's Random: int Range excludes max, float Range includes it.</summary>
