@@ -49,7 +49,7 @@ public class AnimalCtrl : MonoBehaviour
         {
             transform.GetChild(i).gameObject.SetActive(false);
         }
-        float scaleX = _sideDB.transform.localScale.x;
+        float scaleX = Mathf.Abs(_sideDB.transform.localScale.x);
         // The side armature's x scale is negated when walking right and kept positive when walking
         // left, so it faces the walking direction.
         if (X > transform.position.x)

@@ -46,9 +46,10 @@ public class CMTipHand : MonoBehaviour
     }
     public void OnStartTips2(Vector3 pos)
     {
-        // Kills tweens on the transform so that a running scale or move chain stops before the new
-        // cycle begins at a single fixed point.
+        // Kills tweens on the transform and the hand's fade so that a running cycle stops before the
+        // new one begins at a single fixed point.
         transform.DOKill();
+        _hand.DOKill();
         _isHandMove = true;
         _startPos = pos;
         _endPos = pos;

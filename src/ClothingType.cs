@@ -76,7 +76,7 @@ public class ClothingType : MonoBehaviour
         // in step.
         _handpieces.transform.GetChild(0).DOScale(x3, 0.5f).SetLoops(2, LoopType.Yoyo).onComplete = () =>
          {
-             BtnAnim();
+             if (this != null) BtnAnim();
          };
     }
 

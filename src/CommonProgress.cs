@@ -49,7 +49,8 @@ public class CommonProgress : MonoBehaviour
             MessageCenter.DispatchMessage("OnVictory", null);
         }
 
-        SetUITexture();
+        if (IsUI) SetUITexture();
+        else SetSpriteTexture();
     }
     private void Update()
     {

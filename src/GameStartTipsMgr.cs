@@ -46,9 +46,8 @@ public class GameStartTipsMgr : MonoBehaviour
     private void SetTips(bool isMask = true, int posY = 0)
     {
         _mask.SetActive(isMask);
-        // Each call replaces the completion callback with OnBgMove, so the item pop-in starts only
-        // after the one-second slide ends.
-        _goBg.GetComponent<RectTransform>().DOAnchorPosY(posY, 1).onComplete = OnBgMove;
+        // Only the masked opening slide pops the items in, once its one second ends.
+        _goBg.GetComponent<RectTransform>().DOAnchorPosY(posY, 1).onComplete = isMask ? OnBgMove : (TweenCallback)null;
         _txtTitle.text = LanguageLocalization.GetLanguage(Title);
         SetSkillText();
     }
@@ -76,9 +75,9 @@ public class GameStartTipsMgr : MonoBehaviour
     private void OnItemShow()
     {
         _index++;
-        // The score coroutine starts once the count reaches one less than the item count. With 4
-        // items, the check first passes after the third punch finishes.
-        if (_index >= _items.Length - 1)
+        // The score coroutine starts once, when the count reaches one less than the item count (1
+        // for a single item). With 4 items, that is after the third punch finishes.
+        if (_index == Mathf.Max(_items.Length - 1, 1))
         {
             StartCoroutine(SetScoreCircle());
         }

@@ -52,7 +52,7 @@ public class IronChainEnd : MonoBehaviour
     {
         if (!_isIronChain)
             return;
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButton(0) && !_isOnMouse)
         {
             // _isOnMouse is reset only by a release in Update, so one press is tested once.
             if (_isOnMouse)//只做一个触摸点检测

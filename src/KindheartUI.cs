@@ -2,7 +2,7 @@
  * Shows a mission banner that drops in, plays its animation and moves back up. Each
  * OnAddKindheartUI message plays a sound and launches a copy of the heart particle from the
  * message's position toward a slot in the heart progress UI. _index is the slot to fill next, and
- * after the single-heart step it is held at the last slot.
+ * it is held at the last slot.
  */
 using UnityEngine;
 using DG.Tweening;
@@ -68,7 +68,7 @@ public class KindheartUI : MonoBehaviour
             for (int i = 0; i < 2; i++)
             {
                 CreatePs((Vector3)msgEntity.Value[0]);
-                ++_index;
+                _index = Mathf.Min(_index + 1, _kindheartUIs.Length - 1);
             }
         }
     }

@@ -104,7 +104,8 @@ public class LuggageCtrl : MonoBehaviour
         {
             Debug.Log("不对哦");
             VoiceManager.Instance.PlayVoices("不对哦");
-            collision.GetComponent<LockersCtrl>().PlayLockersDB("ShakeHead", 1);
+            if (collision.GetComponent<LockersCtrl>() != null)
+                collision.GetComponent<LockersCtrl>().PlayLockersDB("ShakeHead", 1);
             MouseUP();
         }
     }

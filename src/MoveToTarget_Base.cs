@@ -69,7 +69,7 @@ public class MoveToTarget_Base : MonoBehaviour
             transform.position = new Vector3(worldPos.x, worldPos.y, 0);
 
             // The hint closes once the piece is dragged more than 2 units from _originPos.
-            if (!IsHideTips && Vector3.Distance(transform.position, _originPos) > 2f)
+            if (!IsHideTips && Vector3.Distance(transform.localPosition, _originPos) > 2f)
             {
                 Singleton<Finger_Tips>.Instance.CloseFinger();
             }

@@ -16,7 +16,7 @@ public class PlaneCtrl : MonoBehaviour
     {
         //初始化才拿到组件
         _rbPlane = GetComponent<Rigidbody2D>();
-        rotZ = transform.rotation.z;
+        rotZ = transform.eulerAngles.z;
         _planeDB = GetComponentInChildren<DragonBones.UnityArmatureComponent>();
 
     }

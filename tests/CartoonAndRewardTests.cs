@@ -200,5 +200,8 @@ public class CartoonAndRewardTests : GameTest
         Assert.Equal(6, ui.childCount);
         int grew = 0;
         Assert.True(Engine.RunUntil(() => (grew |= slots.Select((s, i) => s.GetChild(0).localScale.x > 1.5f ? 1 << i : 0).Sum()) == 7, 2));
+        Send(1); // a later message's hearts go to the last slot
+        Assert.Equal(9, ui.childCount);
+        Assert.Same(slots[2], ui.GetChild(8).GetComponentInChildren<ParMove>().target);
     }
 }

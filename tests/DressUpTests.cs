@@ -40,7 +40,7 @@ public class DressUpTests : GameTest
         MainCamera();
         Scenes.Singletons();
         var m = (fx = Go("通关彩带特效").Add<ParticleSystem>()).main; m.maxParticles = 9;
-        hand = Go("Hand").Add<SpriteRenderer>().gameObject.Add<CMTipHand>();
+        hand = Go("Hand").Add<SpriteRenderer>().gameObject.Add<CMTipHand>("IsPlayTips", true);
         var root = Go("WorkClothes", ui: true).transform;
         arm = Player(root);
         tips = Go("Tips", root);
@@ -111,11 +111,13 @@ public class DressUpTests : GameTest
     [Fact]
     public void TooEarlyPressesAreRefused()
     {
-        Open(); Engine.Step();
+        Open(); Engine.Run(.25f); // halfway through the hint's fade-in
         Engine.Click(kinds[0]); Engine.Click(kinds[1]); Engine.Run(.6f);
         Assert.True(ward[0].gameObject.activeSelf);
         Engine.Click(items[0]); Engine.Click(kinds[1]); Engine.Run(.6f);
-        Engine.Click(items[4]); Engine.Click(enter); Engine.Run(5);
+        Engine.Click(items[4]); Engine.Click(enter);
+        float was = 1.2f; // one hint loop: the hand shrinks only once it has faded in
+        Assert.False(Engine.RunUntil(() => { float s = hand.transform.localScale.x; bool off = s < was && hand.GetComponent<SpriteRenderer>().color.a < 1; was = s; return off; }, 5));
         Assert.Equal(-1, PlayerPrefs.GetInt("Clothes", -1));
         Assert.Single(Engine.Scenes);
     }

@@ -50,6 +50,7 @@ public class LandingTests : GameTest
             Transform p = Go("乘客", door.parent, -2).transform; // left of x 0: each walk crosses it
             (front[i] = Go("正面", p).Armature("HappyFinish1", "HappyFinish2")).armatureData.Add("Walk", 1, 0);
             side[i] = Go("侧面", p).Armature("Walk");
+            side[i].transform.localScale = new Vector3(1 - 2 * i, 1, 1); // the second is drawn mirrored
             pas[i] = p.gameObject.Add<AnimalCtrl>();
             places[i] = Go("位置", door.parent, 4 + 3 * i, -3.5f).transform;
         }
@@ -124,6 +125,7 @@ public class LandingTests : GameTest
             Assert.Equal(1.9, p.localScale.x, 0.001);
             Assert.Equal(-3.5, p.localPosition.y, 0.01);
             Assert.True(!front[i].gameObject.activeSelf && Anim(side[i]) == "Walk");
+            Assert.Equal(new Vector3(-1, 1, 1), side[i].transform.localScale); // faces right, upright
             Assert.True(Engine.RunUntil(() => front[i].gameObject.activeSelf, 3));
             Assert.Equal(walk, Time.time - start, 0.05);
             Assert.Equal(places[i].position.x, p.position.x, 0.01);

@@ -142,7 +142,7 @@ public class PlayPartsTests : GameTest
             for (int i = 0; i < 3; i++) b[i] = Go("Btn", null, 0, 0, true, true).Add<Button>();
             b[0].onClick.AddListener(() => { ui.SetProgress(6); bar.SetProgress(6); });
             b[1].onClick.AddListener(() => { ui.ResetProgress(); bar.ResetProgress(); });
-            b[2].onClick.AddListener(ui.StartProgress);
+            b[2].onClick.AddListener(() => { ui.StartProgress(); bar.StartProgress(); });
         });
         void Shows(float w, float h, float tol)
         {
@@ -160,8 +160,8 @@ public class PlayPartsTests : GameTest
         int n = 0;
         while (_heard.Count == 0 && n++ < 200) { Click(b[2]); Step(); }
         Assert.InRange(n, 120, 121);
-        Assert.Equal(new[] { "OnVictory" }, _heard);
-        Shows(500, 1, 0);
+        Assert.Equal(new[] { "OnVictory", "OnVictory" }, _heard);
+        Shows(500, 200, 0);
     }
 
     [Fact]

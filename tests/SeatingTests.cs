@@ -156,7 +156,7 @@ public class SeatingTests : GameTest
     }
 
     [Fact]
-    public void ABagLetGoBelowTheLockersSlidesHomeAndCanBeStowedAfter()
+    public void ABagLetGoBelowTheLockersOrOnAnotherBagSlidesHomeAndCanBeStowedAfter()
     {
         Engine.RegisterScene("2放置行李", Luggage);
         Open("2放置行李");
@@ -167,6 +167,10 @@ public class SeatingTests : GameTest
         Engine.Run(.6f);
         Assert.True(Near(home, _bags[2].position) && Playing("放背包"));
         Assert.DoesNotContain("不对哦", Engine.Log);
+        Vector3 home0 = _bags[0].position, home1 = _bags[1].position;
+        Engine.Drag(home0, home1);
+        Engine.Run(.6f);
+        Assert.True(Near(home0, _bags[0].position) && Near(home1, _bags[1].position) && Playing("不对哦"));
         Stow(2);
     }
 }

@@ -152,6 +152,8 @@ namespace UnityEngine
         public static float Acos(float f) => (float)Math.Acos(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
+        public static int Min(int a, int b) => Math.Min(a, b);
+        public static int Max(int a, int b) => Math.Max(a, b);
         public static float DeltaAngle(float current, float target)
         {
             float d = ((target - current) % 360 + 360) % 360;
