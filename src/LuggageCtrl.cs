@@ -104,8 +104,8 @@ public class LuggageCtrl : MonoBehaviour
         {
             Debug.Log("不对哦");
             VoiceManager.Instance.PlayVoices("不对哦");
-            if (collision.GetComponent<LockersCtrl>() != null)
-                collision.GetComponent<LockersCtrl>().PlayLockersDB("ShakeHead", 1);
+            LockersCtrl lockers = collision.GetComponent<LockersCtrl>();
+            if (lockers != null) lockers.PlayLockersDB("ShakeHead", 1);
             MouseUP();
         }
     }
