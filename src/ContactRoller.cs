@@ -52,8 +52,8 @@ public class ContactRoller : MonoBehaviour
         // eulerAngles.z reads from 0 to 360; DeltaAngle brings it into -180 to 180, the target
         // angle's range. Only differences smaller than 100 degrees in size move the ladder.
         int angle = (int)Mathf.DeltaAngle(0, transform.eulerAngles.z);
-        Vector2 currntPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 dirEndStart = currntPos - (Vector2)transform.position;
+        Vector2 currentPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 dirEndStart = currentPos - (Vector2)transform.position;
         // Acos of x over length gives 0 to π, only the upper half. The next step mirrors it by the
         // sign of y, so a pointer straight below becomes -90 degrees.
         float angleB = Mathf.Acos((dirEndStart.x) / (dirEndStart.magnitude));

@@ -19,11 +19,11 @@ public class GlassCtrl : MonoBehaviour
     void MoveGlass()
     {
         // The integer Random.Range excludes its upper bound, so 15 is never picked.
-        int _randomPos = Random.Range(-15, 15);
-        transform.DOMoveX(_randomPos, 1);
+        int randomPos = Random.Range(-15, 15);
+        transform.DOMoveX(randomPos, 1);
 
-        int _randomTime = Random.Range(6, 9);
-        SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(_randomTime, ()=> 
+        int randomTime = Random.Range(6, 9);
+        SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(randomTime, ()=> 
         {
             transform.DOMoveX(30, 1).onComplete= delegate 
             {

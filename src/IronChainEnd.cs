@@ -59,8 +59,8 @@ public class IronChainEnd : MonoBehaviour
                 return;
             _isOnMouse= true;
             _startPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Collider2D _mouseOnObj = Physics2D.OverlapPoint(_startPos);
-            if (_mouseOnObj != null && _mouseOnObj.name == "铁链2 (4)")
+            Collider2D mouseOnObj = Physics2D.OverlapPoint(_startPos);
+            if (mouseOnObj != null && mouseOnObj.name == "铁链2 (4)")
             {
                 if (Singleton<Finger_Tips>.Instance != null)
                     Singleton<Finger_Tips>.Instance.CloseFinger();
@@ -77,9 +77,9 @@ public class IronChainEnd : MonoBehaviour
         {
             if (!_isMouse)
                 return;
-            Vector2 currntPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            float disLeft = Vector2.Distance(IronChainStart.position, currntPos);
-            float dis = Vector2.Distance(_startPos, currntPos);
+            Vector2 currentPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            float disLeft = Vector2.Distance(IronChainStart.position, currentPos);
+            float dis = Vector2.Distance(_startPos, currentPos);
             // Beyond 3.36 units from IronChainStart, the offset equals pointer minus position, so
             // the next assignment leaves the position unchanged. The end therefore stops at the
             // edge of its reach. Within 3.36 units the offset is zero and the end sits under the
@@ -87,14 +87,14 @@ public class IronChainEnd : MonoBehaviour
             if (disLeft > 3.36f)
             {
                 //上传差值
-                _offset = currntPos - (Vector2)transform.position;
+                _offset = currentPos - (Vector2)transform.position;
             }
             else
             {
                 _offset = Vector2.zero;
             }
-            _startPos = currntPos;
-            transform.position = currntPos - _offset;
+            _startPos = currentPos;
+            transform.position = currentPos - _offset;
         }
     }
     protected virtual void OnTriggerEnter2D(Collider2D collision)

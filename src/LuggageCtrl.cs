@@ -36,9 +36,9 @@ public class LuggageCtrl : MonoBehaviour
 
         _lockers.PlayLockersDB("Happy", 0);
 
-        Vector2 _mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        _offset = _mousePosition - (Vector2)transform.position;
+        _offset = mousePosition - (Vector2)transform.position;
     }
 
     private void OnMouseDrag()
@@ -46,9 +46,9 @@ public class LuggageCtrl : MonoBehaviour
         if (_isVictory) return;
         if (!_isMove) return;
 
-        Vector2 _mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        transform.position = _mousePosition - _offset;
+        transform.position = mousePosition - _offset;
     }
 
     private void OnMouseUp()

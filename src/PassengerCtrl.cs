@@ -79,9 +79,9 @@ public class PassengerCtrl : MonoBehaviour
                          VoiceManager.Instance.PlayVoices("找到我的座位啦");
                      }
 
-                     var _time = _sitDB.animation.lastAnimationState.totalTime;
+                     var time = _sitDB.animation.lastAnimationState.totalTime;
 
-                     SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(_time, () =>
+                     SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(time, () =>
                      {
                          _sitDB.animation.Play("Idle", -1);
                      });
@@ -110,9 +110,9 @@ public class PassengerCtrl : MonoBehaviour
 
     private void OnMove(float x, System.Action endMove)
     {
-        var _time = Mathf.Abs((transform.position.x - x) / 4);
+        var time = Mathf.Abs((transform.position.x - x) / 4);
 
-        transform.DOMoveX(x, _time).onComplete = () => endMove();
+        transform.DOMoveX(x, time).onComplete = () => endMove();
 
         _sideDB.animation.Play("Walk", -1);
 

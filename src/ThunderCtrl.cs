@@ -16,14 +16,14 @@ public class ThunderCtrl : MonoBehaviour
     void CreateThunder()
     {
         transform.localPosition = selfPos;
-        int _index=  Random.Range(0,_thunderDB.Length);
-        _thunderDB[_index].animation.Play("Idle1",1);
-        SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(_thunderDB[_index].animation.GetState("Idle1").totalTime-2, () =>
+        int index = Random.Range(0,_thunderDB.Length);
+        _thunderDB[index].animation.Play("Idle1",1);
+        SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(_thunderDB[index].animation.GetState("Idle1").totalTime-2, () =>
          {
              _light.Play();
          });
-        int _time = Random.Range(3, 7);
-        SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(_time, () =>
+        int time = Random.Range(3, 7);
+        SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(time, () =>
          {
              CreateThunder();
          });
