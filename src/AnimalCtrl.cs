@@ -15,20 +15,20 @@ public class AnimalCtrl : MonoBehaviour
         _positiveDB = transform.Find("正面").GetComponent<UnityArmatureComponent>();
         _sideDB = transform.Find("侧面").GetComponent<UnityArmatureComponent>();
     }
-    public float PlayAnimalDB(string DBName, int Time)
+    public float PlayAnimalDB(string DBName, int playTimes)
     {
         for (int i = 0; i < transform.childCount; i++)
         {
             transform.GetChild(i).gameObject.SetActive(false);
         }
         _positiveDB.gameObject.SetActive(true);
-        _positiveDB.animation.Play(DBName, Time);
+        _positiveDB.animation.Play(DBName, playTimes);
         // Returns the total time of the animation just started, so callers can wait for it to
         // finish.
         float animalTime = _positiveDB.animation.lastAnimationState.totalTime;
         return animalTime;
     }
-    public void YAxisMove(float Y, float Time,Ease ease)
+    public void YAxisMove(float Y, float time,Ease ease)
     {
         Debug.Log("向下走" + Y);
         for (int i = 0; i < transform.childCount; i++)
@@ -37,7 +37,7 @@ public class AnimalCtrl : MonoBehaviour
         }
         _positiveDB.gameObject.SetActive(true);
         _positiveDB.animation.Play("Walk");
-        transform.DOLocalMoveY(Y, Time).SetEase(ease);
+        transform.DOLocalMoveY(Y, time).SetEase(ease);
     }
     public float XAxisMove(float X,Ease ease)
     {

@@ -27,7 +27,7 @@ public class ClothingType : MonoBehaviour
     /// These are the pulse targets: 1.3 until a button is pressed and 1 after that, so that
     /// button's icon stops growing.
     /// </summary>
-    float _x1 = 1.3f, _x2 = 1.3f, x3 = 1.3f;
+    float _x1 = 1.3f, _x2 = 1.3f, _x3 = 1.3f;
     bool _isWardrobe = true;
     // Use this for initialization
     void Start()
@@ -55,7 +55,7 @@ public class ClothingType : MonoBehaviour
             if (_isHandpieces)
                 return;
             _isHandpieces = true;
-            x3 = 1f;
+            _x3 = 1f;
         });
     }
 
@@ -74,7 +74,7 @@ public class ClothingType : MonoBehaviour
         _hat.transform.GetChild(0).DOScale(_x2, 0.5f).SetLoops(2, LoopType.Yoyo);
         // Only the last tween restarts the loop; all three tweens share one duration, so they stay
         // in step.
-        _handpieces.transform.GetChild(0).DOScale(x3, 0.5f).SetLoops(2, LoopType.Yoyo).onComplete = () =>
+        _handpieces.transform.GetChild(0).DOScale(_x3, 0.5f).SetLoops(2, LoopType.Yoyo).onComplete = () =>
          {
              if (this != null) BtnAnim();
          };

@@ -159,7 +159,7 @@ public class HaveDinnerMgr : MonoBehaviour
 
             _snacks[rans[_index]].SetStart(_passengers[rans[_index]].transform.position);
 
-            _snacks[rans[_index]].SetPassengDB(_passengers[rans[_index]].GetPassengerDB());
+            _snacks[rans[_index]].SetPassengerDB(_passengers[rans[_index]].GetPassengerDB());
 
             _passengers[rans[_index]].SetStartSnack(_snacks[rans[_index]].GetGoodsSprite(), "Happy");
         };
@@ -181,7 +181,7 @@ public class HaveDinnerMgr : MonoBehaviour
 
         _snacks[rans[_index]].SetStart(_passengers[rans[_index]].transform.position);
 
-        _snacks[rans[_index]].SetPassengDB(_passengers[rans[_index]].GetPassengerDB());
+        _snacks[rans[_index]].SetPassengerDB(_passengers[rans[_index]].GetPassengerDB());
 
         _passengers[rans[_index]].SetStartSnack(_snacks[rans[_index]].GetGoodsSprite(), "Happy");
 

@@ -65,18 +65,18 @@ public class ParMove : MonoBehaviour
         }
     }
 
-    public void SetTarget(RectTransform transform)
+    public void SetTarget(RectTransform targetRect)
     {
-        target=transform;
+        target=targetRect;
 
         ParticleSystem.MainModule main = par.main;
         main.simulationSpace = ParticleSystemSimulationSpace.Custom;
-        main.customSimulationSpace = transform;
+        main.customSimulationSpace = targetRect;
     }
 
-    public void Play(RectTransform transform)
+    public void Play(RectTransform targetRect)
     {
-        SetTarget(transform);
+        SetTarget(targetRect);
         Play();
     }
 

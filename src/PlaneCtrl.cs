@@ -34,12 +34,12 @@ public class PlaneCtrl : MonoBehaviour
                 PlaneJump();
                 Singleton<Finger_Tips>.Instance.CloseFinger();
                 MessageCenter.DispatchMessage("OnPlaneFail", new MessageEntity(null,false));
-                var mesr = _planeDB.GetComponentsInChildren<MeshRenderer>();
-                for (int i = 1; i < mesr.Length; i++)
+                var meshRenderers = _planeDB.GetComponentsInChildren<MeshRenderer>();
+                for (int i = 1; i < meshRenderers.Length; i++)
                 {
-                    mesr[i].material.DOFade(0.3f, 0.3f).SetLoops(4,LoopType.Yoyo);
+                    meshRenderers[i].material.DOFade(0.3f, 0.3f).SetLoops(4,LoopType.Yoyo);
                 }
-                mesr[0].material.DOFade(0.3f, 0.3f).SetLoops(4, LoopType.Yoyo).onComplete = () =>
+                meshRenderers[0].material.DOFade(0.3f, 0.3f).SetLoops(4, LoopType.Yoyo).onComplete = () =>
                  {
                      _isInvincible = false;
                  };

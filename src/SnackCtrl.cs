@@ -4,15 +4,15 @@ using DragonBones;
 
 public class SnackCtrl : GoodsCtrl
 {
-    private UnityArmatureComponent _passengDB;
+    private UnityArmatureComponent _passengerDB;
 
     public SnackCtrl()
     {
     }
 
-    public void SetPassengDB(UnityArmatureComponent DB)
+    public void SetPassengerDB(UnityArmatureComponent DB)
     {
-        _passengDB = DB;
+        _passengerDB = DB;
     }
 
     protected override void PlayVoice()
@@ -26,7 +26,7 @@ public class SnackCtrl : GoodsCtrl
     protected override void OnMouseDown()
     {
         base.OnMouseDown();
-        _passengDB.animation.Play("OpenMouth",1);
+        _passengerDB.animation.Play("OpenMouth",1);
     }
 
     protected override void OnMouseUp()
@@ -34,7 +34,7 @@ public class SnackCtrl : GoodsCtrl
         base.OnMouseUp();
         if (!_isMouse)
             return;
-        _passengDB.animation.Play("Idle", -1);
+        _passengerDB.animation.Play("Idle", -1);
     }
 
     protected override void OnTriggerEnter2D(Collider2D collision)

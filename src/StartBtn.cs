@@ -13,7 +13,7 @@ public class StartBtn : MonoBehaviour
     /// </summary>
     public static bool PlayAnim = false;
     public GameObject Anim;
-    UnityArmatureComponent _StartBtnDB;
+    UnityArmatureComponent _startBtnDB;
 
     // Use this for initialization
     void Start()
@@ -24,7 +24,7 @@ public class StartBtn : MonoBehaviour
             Anim.SetActive(true);
         }
         AudioManager.Instance.PlayBGM("BGM1");
-        _StartBtnDB = transform.GetComponentInChildren<UnityArmatureComponent>();
+        _startBtnDB = transform.GetComponentInChildren<UnityArmatureComponent>();
     }
 
     private void OnMouseDown()
@@ -34,8 +34,8 @@ public class StartBtn : MonoBehaviour
         AudioManager.Instance.PlayEffect("Click", false);
         // Turning the collider off blocks repeat clicks while the hit animation runs.
         GetComponent<Collider2D>().enabled = false;
-        _StartBtnDB.animation.Play("Hit", 1);
-        float time = _StartBtnDB.animation.lastAnimationState.totalTime;
+        _startBtnDB.animation.Play("Hit", 1);
+        float time = _startBtnDB.animation.lastAnimationState.totalTime;
         WaitToDoSomething.Instance.WaitForTimeToDo(time, () =>
         {
             WaitToDoSomething.Instance.StopAllCoroutines();
