@@ -58,7 +58,7 @@ public class ContactRoller : MonoBehaviour
         // sign of y, so a pointer straight below becomes -90 degrees.
         float angleB = Mathf.Acos((dirEndStart.x) / (dirEndStart.magnitude));
         //获取角度值后再声明一个float类型的变量，把刚获取的角度值赋值给这个变量
-        float curTargetAngle = angleB * 180 / 3.1415927f;
+        float curTargetAngle = angleB * 180 / Mathf.PI;
         //判断当前位置在屏幕的上方还是下放，上方旋转角度值不变，下放取反
         curTargetAngle = (dirEndStart.y < 0) ? (-curTargetAngle) : curTargetAngle;
         //计算角度的差值

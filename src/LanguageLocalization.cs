@@ -75,7 +75,7 @@ public static class LanguageLocalization
 	{
 		// Any value other than "Chinese" selects English.
 		string path = lang == "Chinese" ? Chinese : English;
-		IsChinese = lang == "Chinese" ? true : false;
+		IsChinese = lang == "Chinese";
 		_languageDict = new Dictionary<string, string>();
 		TextAsset langText = Resources.Load<TextAsset>(path);
 

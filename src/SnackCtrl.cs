@@ -6,10 +6,6 @@ public class SnackCtrl : GoodsCtrl
 {
     private UnityArmatureComponent _passengerDB;
 
-    public SnackCtrl()
-    {
-    }
-
     public void SetPassengerDB(UnityArmatureComponent DB)
     {
         _passengerDB = DB;
