@@ -25,8 +25,7 @@ public class AnimalCtrl : MonoBehaviour
         _positiveDB.animation.Play(DBName, playTimes);
         // Returns the total time of the animation just started, so callers can wait for it to
         // finish.
-        float animalTime = _positiveDB.animation.lastAnimationState.totalTime;
-        return animalTime;
+        return _positiveDB.animation.lastAnimationState.totalTime;
     }
     public void YAxisMove(float Y, float time,Ease ease)
     {
