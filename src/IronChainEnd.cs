@@ -52,11 +52,9 @@ public class IronChainEnd : MonoBehaviour
     {
         if (!_isIronChain)
             return;
-        if (Input.GetMouseButton(0) && !_isOnMouse)
+        if (Input.GetMouseButton(0) && !_isOnMouse)//只做一个触摸点检测
         {
             // _isOnMouse is reset only by a release in Update, so one press is tested once.
-            if (_isOnMouse)//只做一个触摸点检测
-                return;
             _isOnMouse= true;
             _startPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Collider2D mouseOnObj = Physics2D.OverlapPoint(_startPos);
