@@ -58,11 +58,7 @@ public class KindheartUI : MonoBehaviour
             _kindheartUIs[_index - 1].gameObject.GetComponent<Collider2D>().enabled = false;
         }
         CreatePs((Vector3)msgEntity.Value[0]);
-        ++_index;
-        if (_index >= _kindheartUIs.Length)
-        {
-            _index = _kindheartUIs.Length - 1;
-        }
+        _index = Mathf.Min(_index + 1, _kindheartUIs.Length - 1);
         if (IsAddAll)
         {
             for (int i = 0; i < 2; i++)
