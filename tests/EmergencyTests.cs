@@ -14,14 +14,12 @@ public class EmergencyTests : GameTest
     Rigidbody2D rb;
     LineRenderer line;
     static void T(bool b) => Assert.True(b);
-    static bool Finger => Finger_Tips.Instance.GetComponent<SpriteRenderer>().enabled;
     static Vector2 V(float x, float y) => new Vector2(x, y);
     static Color C(float v, float a) => new Color(v, v, v, a);
     static void Run(float s) => Engine.Run(s);
     static void Tap() => Engine.Click(V(0, 0));
     static void Until(System.Func<bool> c, float s) => T(Engine.RunUntil(c, s));
     float Blink => hit.GetComponentInChildren<MeshRenderer>().material.color.a;
-    static string Anim(UnityArmatureComponent a) => a.animation.lastAnimationState?.name;
 
     public EmergencyTests()
     {

@@ -3,6 +3,7 @@
  * a new run of the game before each with Chinese chosen, and the level scenes' common objects.
  */
 using System.Linq;
+using DragonBones;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -52,6 +53,16 @@ public abstract class GameTest
         ParticleSystem.MainModule confetti = Go("通关彩带特效").Add<ParticleSystem>().main;
         confetti.maxParticles = 10;
     }
+
+    /// <summary>
+    /// Whether the hint finger shows.
+    /// </summary>
+    public static bool Finger => Finger_Tips.Instance.GetComponent<SpriteRenderer>().enabled;
+
+    /// <summary>
+    /// The animation last played on the armature at or under c.
+    /// </summary>
+    public static string Anim(Component c) => c.GetComponentInChildren<UnityArmatureComponent>().animation.lastAnimationState?.name;
 
     /// <summary>
     /// Whether an effect or voice of that name is playing now.

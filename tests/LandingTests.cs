@@ -58,15 +58,13 @@ public class LandingTests : GameTest
         Go("LandingMgr").Add<LandingMgr>("_guestLadder", group, "_tipsUI", kh.gameObject, "_elevator", elevator, "_downstairs", down);
     }
 
-    static bool Finger() => Finger_Tips.Instance.GetComponent<SpriteRenderer>().enabled;
-    static string Anim(UnityArmatureComponent c) => c.animation.lastAnimationState?.name;
     int Hearts() => kh.childCount - 6;
 
     // Drags round the roller (pressing first if asked), clockwise for deg < 0, till the chain's hint shows.
     void Turn(float deg, bool press = false)
     {
         if (press) { Engine.MouseTo(holder.position + new Vector3(0.4f, 0)); Engine.MouseDown(); Engine.Step(); }
-        for (float n = Math.Abs(deg) / 6; n-- > 0 && !Finger(); Engine.Step())
+        for (float n = Math.Abs(deg) / 6; n-- > 0 && !Finger; Engine.Step())
         {
             a += Math.Sign(deg) * 6 * Mathf.Deg2Rad;
             Engine.MouseTo(holder.position + new Vector3(MathF.Cos(a), MathF.Sin(a)) * 0.4f);
@@ -86,11 +84,11 @@ public class LandingTests : GameTest
         float z = wheel.GetChild(0).eulerAngles.z, x = ladder.position.x;
         Engine.Step();
         Assert.Equal(z, wheel.GetChild(0).eulerAngles.z);
-        Assert.True(Finger());
+        Assert.True(Finger);
         Assert.Equal(holder.position, Finger_Tips.Instance.transform.position);
 
         Turn(-180, true); // the lower half, both ways, then the upper half
-        Assert.False(Finger());
+        Assert.False(Finger);
         Assert.True(x + 1 < (x = ladder.position.x));
         Turn(180);
         Assert.True(ladder.position.x < x - 1);
@@ -100,13 +98,13 @@ public class LandingTests : GameTest
         Engine.MouseUp();
         Engine.Step();
         Assert.InRange(ladder.position.x, -3.6f, -3.5f);
-        Assert.True(Playing("正确9") && Playing("拖动铁链固定楼梯") && Finger());
+        Assert.True(Playing("正确9") && Playing("拖动铁链固定楼梯") && Finger);
         Assert.Equal(1, Hearts());
         Engine.Run(1);
         Assert.Equal(-20, holder.position.y, 0.01);
 
         Engine.Drag(end.position, new Vector2(5, -1));
-        Assert.False(Finger());
+        Assert.False(Finger);
         Assert.True(Engine.RunUntil(() => Engine.Log.Contains("胜利"), 3));
         Assert.Equal(new Vector3(3, -1.2f), end.localPosition);
         Assert.Equal(2, Hearts());

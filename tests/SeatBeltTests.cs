@@ -95,8 +95,6 @@ public class SeatBeltTests : GameTest
     }
 
     static void Until(Func<bool> c, float s) => Assert.True(Engine.RunUntil(c, s));
-    static bool Finger() => Finger_Tips.Instance.GetComponent<SpriteRenderer>().enabled;
-    static string Anim(Component c) => c.GetComponentInChildren<UnityArmatureComponent>().animation.lastAnimationState?.name;
     static float Z(Transform t) => (t.localEulerAngles.z + 180) % 360 - 180;
     void Pull(int i, float x, float by)
     {
@@ -128,12 +126,12 @@ public class SeatBeltTests : GameTest
         Assert.True(Playing("帮旅客扣上安全带吧") && ui.activeSelf);
         for (int i = 0; i < 2; i++)
         {
-            Until(() => Finger() && Camera.main.orthographicSize == 4, 8);
+            Until(() => Finger && Camera.main.orthographicSize == 4, 8);
             Assert.Equal(11.5f * i, Camera.main.transform.position.x);
             Pull(i, -1.5f, 2);
-            Assert.False(Finger());
+            Assert.False(Finger);
             Assert.Equal("Left", Anim(belts[i]));
-            Until(Finger, 2);
+            Until(() => Finger, 2);
             Pull(i, 1.5f, -2);
             Assert.Equal("Right", Anim(belts[i]));
             Until(() => Playing("寄上"), 2);
@@ -187,12 +185,12 @@ public class SeatBeltTests : GameTest
     public void WrongPullsAreRefused()
     {
         Engine.LoadScene("1扣安全带");
-        Until(() => Finger() && Camera.main.orthographicSize == 4, 9);
+        Until(() => Finger && Camera.main.orthographicSize == 4, 9);
         Pull(0, -1.5f, -2);
         Pull(0, -1.5f, 0.6f);
         Assert.Null(Anim(belts[0]));
         Pull(0, -1.5f, 2);
-        Until(Finger, 2);
+        Until(() => Finger, 2);
         Pull(0, 1.5f, 2);
         Engine.Run(3);
         Assert.Equal("Left", Anim(belts[0]));

@@ -21,7 +21,6 @@ public class SeatingTests : GameTest
     static Transform T(string n, Component p = null, float x = 0, float y = 0, bool on = true, bool ui = false) => Go(n, p, x, y, on, ui).transform;
 
     static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < .01f;
-    static string Anim(Component c) => c.GetComponentInChildren<UnityArmatureComponent>().animation.lastAnimationState.name;
     Vector3 Locker(int i) => _bags[i].parent.position;
 
     void Seating()
@@ -106,7 +105,7 @@ public class SeatingTests : GameTest
             Transform p = GameObject.Find($"旅客{i}(Clone)").transform, f = p.Find("正面"), t = f.Find("登机牌");
             Assert.True(Engine.RunUntil(() => Playing("你好这是我的登机牌"), 6));
             Assert.Equal(0, p.position.x, 3);
-            Assert.True(Finger_Tips.Instance.GetComponent<SpriteRenderer>().enabled);
+            Assert.True(Finger);
             Engine.Click(t.position);
             Assert.True(Engine.RunUntil(() => Playing("点击登机牌撕下票根"), 2));
             Assert.Equal(2.5f, t.lossyScale.x, 3);
